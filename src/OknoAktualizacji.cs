@@ -139,7 +139,6 @@ internal sealed partial class OknoAktualizacji : Form
           using var wybór = new FolderBrowserDialog
           {
                Description = "Wybierz folder widoczny w Chrome w „Szczegóły” → „Źródło” → „Załadowane z”.",
-               UseDescriptionForTitle = true,
                SelectedPath = poleFolderu.Text,
                ShowNewFolderButton = false
           };
