@@ -17,10 +17,12 @@ internal static class Aktualizator
           odpowiedź.EnsureSuccessStatusCode();
           using var wydanie = new ZipArchive(await odpowiedź.Content.ReadAsStreamAsync());
           string tymczasowy = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+          Instalacja? nowa;
           try
           {
                wydanie.ExtractToDirectory(tymczasowy);
-               if (FolderChrome.MozliwaInstalacja(tymczasowy) is null)
+               nowa = FolderChrome.MozliwaInstalacja(tymczasowy);
+               if (nowa is null)
                {
                     throw new InvalidDataException("Pobrane wydanie nie jest dodatkiem LandaRo dla Chrome.");
                }
@@ -41,6 +43,6 @@ internal static class Aktualizator
                Directory.Delete(katalog, true);
           }
           wydanie.ExtractToDirectory(folder);
-          return FolderChrome.MozliwaInstalacja(folder)!;
+          return new Instalacja(folder, nowa.Wersja);
      }
 }
