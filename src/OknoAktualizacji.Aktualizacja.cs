@@ -11,11 +11,11 @@ internal sealed partial class OknoAktualizacji
           {
                var instalacja = await Aktualizator.Aktualizuj(klient, Aktualizator.AdresWydan, poleFolderu.Text);
                PokazInstalacje(instalacja);
-               PokaźStan("Zaktualizowano do wersji " + instalacja.Wersja + ".");
+               PokazStan("Zaktualizowano do wersji " + instalacja.Wersja + ".");
           }
           catch (Exception ex) when (ex is HttpRequestException or IOException or InvalidDataException or UnauthorizedAccessException)
           {
-               PokaźStan("Aktualizacja nie powiodła się: " + ex.GetBaseException().Message);
+               PokazStan("Aktualizacja nie powiodła się: " + ex.GetBaseException().Message);
           }
           finally
           {

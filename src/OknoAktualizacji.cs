@@ -175,7 +175,7 @@ internal sealed partial class OknoAktualizacji : Form
           aktualizuj.Enabled = instalacja is not null;
      }
 
-     private void PokaźStan(string napis)
+     private void PokazStan(string napis)
      {
           stan.Text = napis;
      }
