@@ -71,10 +71,10 @@ internal sealed partial class OknoAktualizacji : Form
           Wiersz(ciało, new Label { Text = "Folder zainstalowanego dodatku", AutoSize = true });
           // The path row is added by hand because its two controls share one row, while Wiersz
           // spans a single control over both columns.
-          int ścieżkaWier = ciało.RowCount++;
+          int wierszŚcieżki = ciało.RowCount++;
           ciało.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-          ciało.Controls.Add(poleFolderu, 0, ścieżkaWier);
-          ciało.Controls.Add(wybierz, 1, ścieżkaWier);
+          ciało.Controls.Add(poleFolderu, 0, wierszŚcieżki);
+          ciało.Controls.Add(wybierz, 1, wierszŚcieżki);
           wersja.Margin = new Padding(0, 8, 0, 12);
           Wiersz(ciało, wersja);
           Wiersz(ciało, aktualizuj);
